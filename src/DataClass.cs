@@ -28,10 +28,10 @@ public class DataClass
 				if(result[a].Has(island+".LifeSaver")){
 					string lifeSaverIDNew = (string)result[a][island+".LifeSaverID"];
 
-					// Check if already helped.
+					// Already helped: skip this player only.
 					if(lifeSaverIDNew.Contains(FB.UserId))
 					{
-						return;
+						continue;
 					}
 
 					// If not, proceed to help.

@@ -27,7 +27,7 @@ public class enemyScanScript : MonoBehaviour
 	{
 		if(other.transform.tag == "character" && other is BoxCollider)
 		{	
-			transform.parent.gameObject.SendMessage("detectCharacter", other.transform ,SendMessageOptions.DontRequireReceiver);
+			transform.parent.gameObject.SendMessage("characterDetected", other.transform ,SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

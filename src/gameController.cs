@@ -303,8 +303,7 @@ public class gameController : MonoBehaviour
 	
 	public void exitTutorial()
 	{
-		// This destroys only the CanvasGroup component, not its GameObject.
-		Destroy(tutorial);
+		Destroy(tutorial.gameObject);
 		
 		// Only these level names start play here. Exiting a tutorial in any other level leaves
 		// mode unchanged.
@@ -502,6 +501,7 @@ public class gameController : MonoBehaviour
 	
 	public void cancelExitgame()
 	{
+		exitingGamePanel.gameObject.SetActive(false);
 		if(mode != Mode.pause && mode != Mode.help)
 		{
 			HOTween.To(this,0.5f, new TweenParms().Prop("simplePixel",1).Ease(EaseType.Linear).UpdateType(UpdateType.TimeScaleIndependentUpdate));

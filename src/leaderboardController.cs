@@ -137,13 +137,13 @@ public class leaderboardController : MonoBehaviour {
             return;
         }
 
-        // This warning is overwritten a few lines below by "LOADING...", and the friends request
-        // is still sent.
+        // Without a connection the warning stays up and no friends request is sent.
         if (KiiUser.CurrentUser == null && !FB.IsLoggedIn)
         {
             warningText.text = "PLEASE CONNECT TO FACEBOOK";
             retryBtn.SetActive(false);
             warningPanel.SetActive(true);
+            return;
         }
 
         // Setting the type before the request is what lets the early return above block double

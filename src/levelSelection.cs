@@ -146,6 +146,7 @@ public class levelSelection : MonoBehaviour {
 
 	public void cancelExitgame()
 	{
+		exitingGamePanel.SetActive(false);
 	}
 	
 	public void confirmHit()

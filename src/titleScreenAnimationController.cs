@@ -126,12 +126,10 @@ public class titleScreenAnimationController : MonoBehaviour {
         switch (Random.Range(0, 2))
         {
             case 0:
-                // The height is taken from rightTopCloud, so after the first pass the left cloud
-                // follows the right cloud's height rather than its own.
-                leftTopCloud.transform.position = new Vector3(-640f, rightTopCloud.position.y + Random.Range(-20f, 20f), rightTopCloud.position.z);
+                leftTopCloud.transform.position = new Vector3(-640f, leftTopCloud.position.y + Random.Range(-20f, 20f), leftTopCloud.position.z);
                 break;
             case 1:
-                leftTopCloud.transform.position = new Vector3(640f, rightTopCloud.position.y + Random.Range(-20f, 20f), rightTopCloud.position.z);
+                leftTopCloud.transform.position = new Vector3(640f, leftTopCloud.position.y + Random.Range(-20f, 20f), leftTopCloud.position.z);
                 break;
         }
 

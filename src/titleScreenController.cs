@@ -124,8 +124,7 @@ public class titleScreenController : MonoBehaviour {
 	}
 
 	public void cancelExitgame(){
-			
-
+		exitingGamePanel.SetActive(false);
 	}
 
 
