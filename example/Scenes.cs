@@ -431,6 +431,8 @@ public static class Scenes
 		Btn("Next", content2.transform, g.nextLevel);
 		Btn("Retry", content2.transform, g.retryBtnHit);
 		Btn("Back", content2.transform, g.backToLevelSelection);
+		// Saved hidden, as in the editor: shown only by endLevel, so its OnEnable does not stop the recording at load.
+		g.result.gameObject.SetActive(false);
 
 		g.exitingGamePanel = Group("ExitPanel", canvas.transform);
 		ExitGamePanel exitPanel = g.exitingGamePanel.gameObject.AddComponent<ExitGamePanel>();
