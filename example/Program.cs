@@ -43,18 +43,13 @@ public static class Host
 		return points;
 	}
 
-	// A button by its path under the current scene's canvas, e.g. "Result/Content/Back".
-	public static Button Button(string path)
+	// Presses a button or toggle by its path under the current scene's canvas, e.g. "Result/Content/Back".
+	public static void Click(string path)
 	{
 		Transform t = Scenes.canvas;
 		foreach(string part in path.Split('/'))
 			t = t == null ? null : t.Find(part);
-		return t == null ? null : t.GetComponent<Button>();
-	}
-
-	public static void Click(string path)
-	{
-		Engine.Click(Button(path));
+		Engine.Click(t.GetComponent<Selectable>());
 	}
 
 	// Steps frames until the condition holds or the time runs out; true if it held.
@@ -86,7 +81,6 @@ public static class Program
 		titleScreenController title = Scenes.title;
 		Say("Title screen: music " + PlayerPrefs.GetString("Music") + " (volume " + title.bgMusic.volume + "), FX " + PlayerPrefs.GetString("FX") + " (volume " + title.fx.volume + ")");
 
-		title.panel.SetActive(true);
 		Host.Click("SettingGroup/Connect");
 		Engine.Step(5);
 		Say("Connect to Facebook: logged in " + FB.IsLoggedIn + " as " + FB.UserId + ", panel shown " + title.panel.activeSelf + ", saved \"" + playerPrefsString.connectedToFB + "\" " + PlayerPrefs.HasKey(playerPrefsString.connectedToFB));

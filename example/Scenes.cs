@@ -252,9 +252,9 @@ public static class Scenes
 		t.fxToggleBtn = Ui("FX", t.settingGroup.transform).AddComponent<Toggle>();
 		t.fxToggleBtn.onValueChanged.AddListener(on => t.fxToggle());
 		Btn("Reset", t.settingGroup.transform, t.confirmReset);
-		t.facebookConnectBtn = Btn("Connect", t.settingGroup.transform, t.connectToFacebook);
+		// The connect button covers the title with its panel until Facebook answers (facebookDone).
+		t.facebookConnectBtn = Btn("Connect", t.settingGroup.transform, () => { t.panel.SetActive(true); t.titleGroup.interactable = false; t.connectToFacebook(); });
 		t.inviteFdBtn = Btn("Invite", t.settingGroup.transform, t.inviteFriends);
-		// The connect panel covers the title until Facebook answers.
 		t.panel = Ui("ConnectPanel", canvas.transform);
 		t.panel.SetActive(false);
 
