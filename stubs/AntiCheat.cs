@@ -48,12 +48,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return b != null && b.Length == 1 && b[0] == 1;
 		}
 
-		public static string GetString(string key)
-		{
-			byte[] b = Load(key, StringTag);
-			return b != null ? Encoding.UTF8.GetString(b) : "";
-		}
-
 		public static bool HasKey(string key) { return PlayerPrefs.HasKey(key); }
 		public static void DeleteKey(string key) { PlayerPrefs.DeleteKey(key); }
 		public static void DeleteAll() { PlayerPrefs.DeleteAll(); }
@@ -130,7 +124,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static implicit operator int(ObscuredInt o) { return o.hidden ^ o.key; }
 		public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
 		public static ObscuredInt operator ++(ObscuredInt o) { return new ObscuredInt((int)o + 1); }
-		public static ObscuredInt operator --(ObscuredInt o) { return new ObscuredInt((int)o - 1); }
 		public override string ToString() { return ((int)this).ToString(); }
 	}
 

@@ -17,7 +17,7 @@ namespace Holoville.HOTween.Plugins.Core { internal static class NamespaceMarker
 
 namespace Holoville.HOTween
 {
-	public enum EaseType { Linear, EaseInSine, EaseOutSine, EaseInOutSine, EaseOutBack }
+	public enum EaseType { Linear, EaseOutSine, EaseInOutSine, EaseOutBack }
 	public enum LoopType { Restart, Yoyo }
 	public enum UpdateType { Update, TimeScaleIndependentUpdate }
 
@@ -62,7 +62,6 @@ namespace Holoville.HOTween
 		{
 			switch(e)
 			{
-			case EaseType.EaseInSine: return 1f - MathF.Cos(t * MathF.PI / 2f);
 			case EaseType.EaseOutSine: return MathF.Sin(t * MathF.PI / 2f);
 			case EaseType.EaseInOutSine: return -0.5f * (MathF.Cos(MathF.PI * t) - 1f);
 			case EaseType.EaseOutBack:
@@ -113,13 +112,10 @@ namespace Holoville.HOTween
 	{
 		internal int loops = 1;
 		internal LoopType loopType = LoopType.Restart;
-		internal Callback onStart, onComplete;
+		internal Callback onStart;
 
 		public SequenceParms Loops(int n, LoopType t = LoopType.Restart) { loops = n; loopType = t; return this; }
-		public SequenceParms OnStart(TweenDelegate.TweenCallback c) { onStart = new Callback(c); return this; }
 		public SequenceParms OnStart(TweenDelegate.TweenCallbackWParms c, params object[] parms) { onStart = new Callback(c, parms); return this; }
-		public SequenceParms OnComplete(TweenDelegate.TweenCallback c) { onComplete = new Callback(c); return this; }
-		public SequenceParms OnComplete(TweenDelegate.TweenCallbackWParms c, params object[] parms) { onComplete = new Callback(c, parms); return this; }
 	}
 
 	/// <summary>One tweened member: values are handled as float arrays (1 to 4 components).</summary>
@@ -355,7 +351,6 @@ namespace Holoville.HOTween
 			return false;
 		}
 
-		public Sequence() : this(new SequenceParms()) { }
 		public Sequence(SequenceParms parms) { p = parms ?? new SequenceParms(); }
 
 		public void Append(Tweener t)
@@ -392,7 +387,6 @@ namespace Holoville.HOTween
 				if(legs >= 0 && pass >= legs)
 				{
 					HOTween.Remove(this);
-					if(p.onComplete != null) p.onComplete.Invoke();
 					return true;
 				}
 				// Restart: every step goes back to its start values (last first, so the earliest wins).

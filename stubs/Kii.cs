@@ -119,7 +119,6 @@ namespace KiiCorp.Cloud.Storage
 	{
 		internal readonly KiiClause clause;
 
-		public KiiQuery() { }
 		public KiiQuery(KiiClause clause) { this.clause = clause; }
 	}
 

@@ -14,7 +14,6 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, int> layers = new Dictionary<string, int>
 			{ { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }, { "characterControl", 8 }, { "NotEffectByLight", 9 }, { "map", 10 } };
-		public int value;
 		/// <summary>A fixed number per name: the table above, other names the next free number (stable for the process).</summary>
 		public static int NameToLayer(string name)
 		{
@@ -27,10 +26,6 @@ namespace UnityEngine
 			}
 			return l;
 		}
-		public static string LayerToName(int layer) => layers.FirstOrDefault(p => p.Value == layer).Key ?? "";
-		public static int GetMask(params string[] names) => names.Aggregate(0, (m, n) => m | 1 << NameToLayer(n));
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 	}
 
 	// A 2D shape in world space: an oriented box (centre, axes u/v, half sizes) or a circle.
@@ -115,7 +110,6 @@ namespace UnityEngine
 		public bool isTrigger;
 		public Vector2 offset;
 		internal virtual Shape WorldShape() => default;
-		public bool OverlapPoint(Vector2 point) => WorldShape().Contains(point);
 		internal Shape Frame()
 		{
 			var t = transform;
@@ -178,7 +172,6 @@ namespace UnityEngine
 		public Vector2 point;
 		public float distance;
 		public Transform transform => collider != null ? collider.transform : null;
-		public static implicit operator bool(RaycastHit2D h) => h.collider != null;
 	}
 
 	public static class Physics2D
@@ -207,9 +200,6 @@ namespace UnityEngine
 	/// <summary>Only named by the game (OnCollisionExit); solid contacts send no events here.</summary>
 	public class Collision
 	{
-		public Collider collider;
-		public Transform transform => collider != null ? collider.transform : null;
-		public GameObject gameObject => collider != null ? collider.gameObject : null;
 	}
 
 	public struct Ray
@@ -253,8 +243,6 @@ namespace UnityEngine
 			}
 			return hitInfo.collider != null;
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-			Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 	}
 
 	/// <summary>Trigger contacts, 2D and 3D, kept from one fixed step to the next.</summary>

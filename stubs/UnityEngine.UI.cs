@@ -13,8 +13,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		protected readonly List<Delegate> listeners = new List<Delegate>();
-		public void RemoveAllListeners() => listeners.Clear();
-		public int GetListenerCount() => listeners.Count;
 		// A copy for Instantiate: listeners bound to objects inside the copied hierarchy are bound to their copies.
 		internal UnityEventBase CloneFor(Func<object, object> remap)
 		{
@@ -31,14 +29,12 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) => listeners.Add(call);
-		public void RemoveListener(UnityAction call) => listeners.Remove(call);
 		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 	}
 
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
 	}
 }

@@ -220,9 +220,6 @@ namespace UnityEngine
 		internal static void CancelInvokes(MonoBehaviour mb, string method) =>
 			invokes.RemoveAll(i => ReferenceEquals(i.target, mb) && (method == null || i.method == method));
 
-		internal static bool IsInvoking(MonoBehaviour mb, string method) =>
-			invokes.Any(i => ReferenceEquals(i.target, mb) && (method == null || i.method == method));
-
 		internal static void RequestLoad(string name) => pendingLoad = name;
 
 		internal static void RequestLoad(int index)
@@ -231,7 +228,6 @@ namespace UnityEngine
 			else Debug.LogError("Application.LoadLevel: no scene with index " + index);
 		}
 
-		internal static int SceneIndex(string name) => sceneNames.IndexOf(name);
 
 		// ---- lifetime ----
 		internal static void Register(GameObject go)
@@ -475,10 +471,9 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	public enum Space { World = 0, Self = 1 }
+	public enum Space { Self = 1 }
 
 	public class Object
 	{
@@ -488,7 +483,6 @@ namespace UnityEngine
 		string objectName = "";
 
 		public virtual string name { get => objectName; set => objectName = value; }
-		public int GetInstanceID() => id;
 
 		static bool Alive(Object o) => (object)o != null && !o.destroyed;
 		public static bool operator ==(Object a, Object b)
@@ -507,20 +501,15 @@ namespace UnityEngine
 
 		/// <summary>Destroyed at the end of the frame: a GameObject with its children and components (OnDisable, then OnDestroy), a component alone.</summary>
 		public static void Destroy(Object obj) => Engine.Destroy(obj);
-		public static void Destroy(Object obj, float t) => Engine.Destroy(obj);
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
 
 		public static Object Instantiate(Object original) => Engine.Clone(original, null, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation);
-		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null);
 
 		/// <summary>The first T on an active object in the scene (creation order).</summary>
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static Object FindObjectOfType(Type type) =>
 			Engine.sceneComponents.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed && c.gameObject.activeInHierarchy);
-		public static T[] FindObjectsOfType<T>() where T : Object =>
-			Engine.sceneComponents.OfType<T>().Where(c => c && ((Component)(object)c).gameObject.activeInHierarchy).ToArray();
 
 		/// <summary>Keeps the object's root across scene loads.</summary>
 		public static void DontDestroyOnLoad(Object target)
@@ -538,7 +527,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, Type.EmptyTypes) { }
 		public GameObject(string name, params Type[] components)
 		{
@@ -579,8 +567,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { foreach (var c in components) if (c is T x && !c.destroyed) return x; return default; }
-		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
-		public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
 		/// <summary>On itself, else depth-first on children that are active (activeSelf).</summary>
 		public T GetComponentInChildren<T>()
@@ -594,18 +580,6 @@ namespace UnityEngine
 					if (found != null) return found;
 				}
 			return default;
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			var result = new List<T>();
-			void Walk(GameObject g)
-			{
-				result.AddRange(g.GetComponents<T>());
-				foreach (var child in g.t.children) if (includeInactive || child.gameObject.activeSelfFlag) Walk(child.gameObject);
-			}
-			Walk(this);
-			return result.ToArray();
 		}
 
 		public void SendMessage(string methodName) => SendMessage(methodName, null, false, SendMessageOptions.RequireReceiver);
@@ -623,14 +597,12 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
 		}
 
-		public bool CompareTag(string tag) => this.tag == tag;
 		public Collider2D collider2D => GetComponent<Collider2D>();
 		public Collider collider => GetComponent<Collider>();
 		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 
 		/// <summary>The first active object with this tag (creation order), null when none.</summary>
 		public static GameObject FindGameObjectWithTag(string tag) => Engine.sceneObjects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.sceneObjects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 		public static GameObject Find(string name) => Engine.sceneObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
 		internal void Collect(List<GameObject> into)
@@ -653,18 +625,12 @@ namespace UnityEngine
 		public Transform transform => go?.transform;
 		public override string name { get => go?.name; set { if (go != null) go.name = value; } }
 		public string tag { get => go.tag; set => go.tag = value; }
-		public bool CompareTag(string tag) => go.tag == tag;
 
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
 		public void SendMessage(string methodName) => go.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
 
 		public Collider2D collider2D => go.collider2D;
 		public Collider collider => go.collider;
@@ -694,14 +660,10 @@ namespace UnityEngine
 		/// <summary>Calls methodName (public or private) after the given seconds of game time.</summary>
 		public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
 		public void CancelInvoke() => Engine.CancelInvokes(this, null);
-		public void CancelInvoke(string methodName) => Engine.CancelInvokes(this, methodName);
-		public bool IsInvoking() => Engine.IsInvoking(this, null);
-		public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	/// <summary>Position, rotation about z and scale, local to the parent.</summary>
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentT;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -719,8 +681,6 @@ namespace UnityEngine
 			get => new Vector3(le.x, le.y, Mathf.Repeat(WorldAngle, 360f));
 			set => localEulerAngles = new Vector3(value.x, value.y, value.z - (parentT != null ? parentT.WorldAngle : 0f));
 		}
-		public Quaternion rotation { get => Quaternion.Euler(0, 0, WorldAngle); set => eulerAngles = value.eulerAngles; }
-		public Quaternion localRotation { get => Quaternion.Euler(0, 0, le.z); set => localEulerAngles = value.eulerAngles; }
 		internal float WorldAngle => le.z + (parentT != null ? parentT.WorldAngle : 0f);
 		public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
 
@@ -752,13 +712,10 @@ namespace UnityEngine
 		static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
 		public Vector3 TransformDirection(Vector3 d) => RotZ(d, WorldAngle);
-		public Vector3 right => TransformDirection(Vector3.right);
-		public Vector3 up => TransformDirection(Vector3.up);
 
 		/// <summary>Setting it keeps the world position, rotation and scale.</summary>
 		public Transform parent { get => parentT; set => SetParent(value, true); }
 
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == parentT) return;
@@ -796,13 +753,9 @@ namespace UnityEngine
 		public Transform FindChild(string name) => Find(name);
 
 		public void Rotate(Vector3 eulers) => localEulerAngles = le + eulers;
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 		public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
 		public void Translate(Vector3 translation, Space relativeTo) =>
 			position = position + (relativeTo == Space.Self ? TransformDirection(translation) : translation);
-
-		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 	}
 
 	/// <summary>The transform of UI objects; anchoredPosition is the local x, y.</summary>
@@ -818,17 +771,12 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float time => (float)Engine.time;
 		public static float deltaTime => Engine.deltaTime;
 		public static float unscaledDeltaTime => Engine.FrameTime;
-		public static float unscaledTime => (float)Engine.unscaledTime;
-		public static float realtimeSinceStartup => (float)Engine.unscaledTime;
-		public static float fixedDeltaTime => Engine.FrameTime;
-		public static int frameCount => Engine.frameCount;
 		public static float timeScale { get => Engine.timeScale; set => Engine.timeScale = Math.Max(0f, value); }
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+	public enum KeyCode { None = 0, Escape = 27 }
 
 	/// <summary>Mouse button 0 is the pointer (finger 0) set by Engine.SetPointer; keys come from Engine.PressKey.</summary>
 	public static class Input
@@ -836,14 +784,7 @@ namespace UnityEngine
 		public static Vector3 mousePosition => Engine.mousePosition;
 		public static bool GetMouseButton(int button) => button == 0 && Engine.pointerHeld;
 		public static bool GetMouseButtonDown(int button) => button == 0 && Engine.mouseDown;
-		public static bool GetMouseButtonUp(int button) => button == 0 && Engine.mouseUp;
 		public static bool GetKeyDown(KeyCode key) => Engine.keysDown.Contains(key);
-	}
-
-	public static class Screen
-	{
-		public static int width => Engine.ScreenWidth;
-		public static int height => Engine.ScreenHeight;
 	}
 
 	/// <summary>Screen pixels map to world units through the camera's position: world = cam.xy + (screen - centre) / (PixelsPerUnit * zoom).</summary>
@@ -867,12 +808,11 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
 	public static class Application
 	{
 		public static RuntimePlatform platform => RuntimePlatform.Android;
-		public static bool isEditor => false;
 		public static string loadedLevelName => Engine.loadedLevelName;
 		public static int loadedLevel => Engine.loadedLevel;
 		/// <summary>Loads the scene at the end of the frame.</summary>
@@ -890,31 +830,23 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue) => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key) => GetFloat(key, 0f);
-		public static float GetFloat(string key, float defaultValue) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static void SetString(string key, string value) => values[key] = value ?? "";
 		public static void SetInt(string key, int value) => values[key] = value;
-		public static void SetFloat(string key, float value) => values[key] = value;
 		public static bool HasKey(string key) => values.ContainsKey(key);
 		public static void DeleteKey(string key) => values.Remove(key);
 		public static void DeleteAll() => values.Clear();
-		public static void Save() { }
 	}
 
 	/// <summary>What the host registered with Engine.RegisterResource / Engine.Prefab; null when none.</summary>
 	public static class Resources
 	{
 		public static Object Load(string path) => Engine.resources.TryGetValue(path, out var o) && o ? o : null;
-		public static Object Load(string path, Type type) { var o = Load(path); return o != null && type.IsInstanceOfType(o) ? o : null; }
-		public static T Load<T>(string path) where T : Object => Load(path) as T;
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) => Engine.Say(message == null ? "Null" : message.ToString());
-		public static void LogWarning(object message) => Engine.Say("Warning: " + message);
 		public static void LogError(object message) => Engine.Say("Error: " + message, true);
-		public static void LogException(Exception e) => Engine.LogException(e, "LogException");
 	}
 
 	public class ScriptableObject : Object

@@ -11,7 +11,6 @@ public class tk2dSpriteCollectionData
 {
 	public string[] spriteNames;
 
-	public tk2dSpriteCollectionData() { }
 	public tk2dSpriteCollectionData(params string[] spriteNames) { this.spriteNames = spriteNames; }
 }
 
