@@ -124,6 +124,16 @@ public static class Scenes
 		return c;
 	}
 
+	// What every scene starts with: the kept services, the main camera and the canvas.
+	static GameObject SceneStart(out SimplePixelizer pixelizer)
+	{
+		KeepServices();
+		MainCamera(out pixelizer);
+		GameObject canvas = Ui("Canvas", null);
+		Scenes.canvas = canvas.transform;
+		return canvas;
+	}
+
 	// ---- prefabs (Resources) ----
 
 	public static tk2dSpriteAnimation monkeyAnimation, apeAnimation, apeManAnimation, drAnimation;
@@ -208,11 +218,8 @@ public static class Scenes
 
 	static void TitleScreen()
 	{
-		KeepServices();
 		SimplePixelizer pixelizer;
-		MainCamera(out pixelizer);
-		GameObject canvas = Ui("Canvas", null);
-		Scenes.canvas = canvas.transform;
+		GameObject canvas = SceneStart(out pixelizer);
 
 		GameObject anim = Go("TitleAnimation", null, Vector3.zero);
 		titleScreenAnimationController a = anim.AddComponent<titleScreenAnimationController>();
@@ -269,11 +276,8 @@ public static class Scenes
 
 	static void Selection()
 	{
-		KeepServices();
 		SimplePixelizer pixelizer;
-		MainCamera(out pixelizer);
-		GameObject canvas = Ui("Canvas", null);
-		Scenes.canvas = canvas.transform;
+		GameObject canvas = SceneStart(out pixelizer);
 		GameObject controller = Go("LevelSelection", null, Vector3.zero);
 		levelSelection s = controller.AddComponent<levelSelection>();
 		selection = s;
@@ -347,12 +351,10 @@ public static class Scenes
 	// Builds a level of width x height tiles with walls all round; content places the rest.
 	public static void Level(string name, int width, int height, Action<tk2dTileMap> content)
 	{
-		KeepServices();
 		SimplePixelizer pixelizer;
-		Camera cam = MainCamera(out pixelizer);
+		GameObject canvas = SceneStart(out pixelizer);
+		Camera cam = Camera.main;
 		cam.gameObject.AddComponent<tk2dCamera>();
-		GameObject canvas = Ui("Canvas", null);
-		Scenes.canvas = canvas.transform;
 		levelCanvas = canvas.transform;
 
 		GameObject mapObj = Go("Map", null, MapOrigin);
