@@ -49,7 +49,7 @@ public class FacebookScript : MonoBehaviour {
 
 	/// <summary>
 	/// Logs in with Facebook, then Kii, makes sure the player's record exists, gathers the friends'
-	/// records and then tells the caller through facebookDone.
+	/// records and then tells the caller through facebookDone, as it does when a step fails.
 	/// </summary>
 	public void FBLogin(titleScreenController caller)
 	{
@@ -58,6 +58,7 @@ public class FacebookScript : MonoBehaviour {
 			if(result.Error != null)
 			{
 				Debug.Log("Facebook login failed: " + result.Error);
+				caller.facebookDone();
 				return;
 			}
 
@@ -68,6 +69,7 @@ public class FacebookScript : MonoBehaviour {
 				if(e != null)
 				{
 					Debug.Log("Kii login failed: " + e.Message);
+					caller.facebookDone();
 					return;
 				}
 
@@ -84,6 +86,7 @@ public class FacebookScript : MonoBehaviour {
 			if(e != null)
 			{
 				Debug.Log("Could not read the player's record: " + e.Message);
+				caller.facebookDone();
 				return;
 			}
 
@@ -96,6 +99,7 @@ public class FacebookScript : MonoBehaviour {
 				if(e2 != null)
 				{
 					Debug.Log("Could not save the player's record: " + e2.Message);
+					caller.facebookDone();
 					return;
 				}
 

@@ -135,6 +135,21 @@ public class TitleScreenTests : GameTest
 	}
 
 	[Fact]
+	public void CancelledConnectHidesThePanelAndLeavesTheTitleUsable()
+	{
+		Open("titleScreen");
+		titleScreenController t = Scenes.title;
+
+		Host.Click("SettingGroup/Connect");
+		Engine.Step();
+
+		Assert.False(t.panel.activeSelf);
+		Assert.True(t.titleGroup.interactable);
+		Assert.False(FB.IsLoggedIn);
+		Assert.False(PlayerPrefs.HasKey("Connected"));
+	}
+
+	[Fact]
 	public void TitleLogsInByItselfOnlyWhenConnectedBefore()
 	{
 		FB.SetUpUser("100", "Pat");
