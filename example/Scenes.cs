@@ -409,13 +409,13 @@ public static class Scenes
 		g.levelName = Label("LevelName", top);
 		g.goalLabel = Label("Goal", top, "GOAL");
 		Btn("Pause", top, () => { g.pauseBtnHit(); g.pauseMenu.gameObject.SetActive(true); g.topBarMenu.interactable = false; });
+		Btn("Retry", top, g.retryBtnHit);
 		Btn("ZoomIn", top, () => g.zoomIn(true));
 		Btn("ZoomOut", top, () => g.zoomIn(false));
 		Btn("GoalPopup", top, g.goalThreePopupPress);
 
 		g.pauseMenu = Group("PauseMenu", canvas.transform);
 		Btn("Resume", g.pauseMenu.transform, () => { g.pauseBtnHit(); g.pauseMenu.gameObject.SetActive(false); g.topBarMenu.interactable = true; });
-		Btn("Retry", g.pauseMenu.transform, g.retryBtnHit);
 		Btn("Back", g.pauseMenu.transform, g.backToLevelSelection);
 		Btn("Help", g.pauseMenu.transform, () => { g.openHelpMenu(); g.helpMenu.gameObject.SetActive(true); });
 		g.helpMenu = Group("HelpMenu", canvas.transform);

@@ -55,8 +55,14 @@ public class LevelMenuTests : LevelTest
 	}
 
 	[Fact]
-	public void RetryAfterTheEndReloadsTheLevel()
+	public void RetryInPlayOrAfterTheEndReloadsTheLevel()
 	{
+		Room();
+		gameController playing = Game;
+		Host.Click("TopBar/Retry");
+		Assert.False(Everyplay.IsRecording());
+		Assert.True(Host.RunUntil(() => Game != playing, 1));
+
 		Finish("1-4");
 		gameController first = Game;
 		Host.Click("Result/Content/Retry");
