@@ -392,6 +392,7 @@ public static class Scenes
 		g.screenRightEdge = Go("screenRightEdge", cam.transform, new Vector3(halfW, 0, 10));
 		g.screenTopEdge = Go("screenTopEdge", cam.transform, new Vector3(0, halfH, 10));
 		g.screenBottomEdge = Go("screenBottomEdge", cam.transform, new Vector3(0, -halfH, 10));
+		cam.gameObject.AddComponent<ScreenEdges>().game = g;
 
 		g.myFX = gc.AddComponent<AudioSource>();
 		g.myBG = gc.AddComponent<AudioSource>();
@@ -453,6 +454,22 @@ public static class Scenes
 		m.newComponent = new List<GameObject>();
 
 		content(map);
+	}
+
+	// The editor's camera anchors: the four screen-edge markers stay on the visible edges as the zoom changes.
+	public class ScreenEdges : MonoBehaviour
+	{
+		public gameController game;
+
+		void LateUpdate()
+		{
+			float zoom = GetComponent<tk2dCamera>().ZoomFactor;
+			float halfW = Engine.ScreenWidth / 2 / Engine.PixelsPerUnit / zoom, halfH = Engine.ScreenHeight / 2 / Engine.PixelsPerUnit / zoom;
+			game.screenLeftEdge.transform.localPosition = new Vector3(-halfW, 0, 10);
+			game.screenRightEdge.transform.localPosition = new Vector3(halfW, 0, 10);
+			game.screenTopEdge.transform.localPosition = new Vector3(0, halfH, 10);
+			game.screenBottomEdge.transform.localPosition = new Vector3(0, -halfH, 10);
+		}
 	}
 
 	// Puts a creature from its prefab on a tile, under the level's "Characters" parent.

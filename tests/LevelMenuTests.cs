@@ -144,8 +144,17 @@ public class LevelMenuTests : LevelTest
 		Room(50, 30);
 		Assert.Equal(gameController.CameraMode.fullMap, Game.cameraMode);
 		Assert.True(Camera.main.GetComponent<tk2dCamera>().ZoomFactor < 1);
+		Engine.Run(3f);
+		float zoom = Camera.main.GetComponent<tk2dCamera>().ZoomFactor;
+		Assert.InRange(zoom, 0.5f, 0.8f);
+		// The whole map's width and height now fit between the screen-edge markers.
+		Assert.True(Game.screenRightEdge.transform.position.x - Game.screenLeftEdge.transform.position.x > Game.mapRightEdge.transform.position.x - Game.mapLeftEdge.transform.position.x);
+		Assert.True(Game.screenTopEdge.transform.position.y - Game.screenBottomEdge.transform.position.y > Game.mapTopEdge.transform.position.y - Game.mapBottomEdge.transform.position.y);
+		Engine.Run(1f);
+		Assert.Equal(zoom, Camera.main.GetComponent<tk2dCamera>().ZoomFactor);
 		Host.Click("TopBar/ZoomIn");
 		Assert.Equal(gameController.CameraMode.one, Game.cameraMode);
+		Engine.Run(1f);
 		Host.Click("TopBar/ZoomOut");
 		Assert.Equal(gameController.CameraMode.fullMap, Game.cameraMode);
 	}
