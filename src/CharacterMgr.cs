@@ -358,6 +358,7 @@ public class CharacterMgr : MonoBehaviour
 				
 				// A neighbour holding another creature is also excluded, so a split never lands on
 				// an occupied tile.
+				if(allCharacter[i]!=null)
 				characterSript.map.GetTileAtPosition(allCharacter[i].transform.position,out charMyIndexX,out charMyIndexY);
 				
 				if(allCharacter[i]!=null&& charMyIndexX==myIndexX+1&&charMyIndexY==myIndexY&&freeDir.Contains(NewCharacter.Direction.right))
@@ -408,6 +409,7 @@ public class CharacterMgr : MonoBehaviour
 				int charMyIndexX=0;
 				int charMyIndexY=0;
 				
+				if(allCharacter[i]!=null)
 				characterSript.map.GetTileAtPosition(allCharacter[i].transform.position,out charMyIndexX,out charMyIndexY);
 				
 				if(allCharacter[i]!=null&& charMyIndexX==myIndexX-1&&charMyIndexY==myIndexY&&freeDir.Contains(NewCharacter.Direction.left))
@@ -457,6 +459,7 @@ public class CharacterMgr : MonoBehaviour
 				int charMyIndexX=0;
 				int charMyIndexY=0;
 				
+				if(allCharacter[i]!=null)
 				characterSript.map.GetTileAtPosition(allCharacter[i].transform.position,out charMyIndexX,out charMyIndexY);
 				
 				if(allCharacter[i]!=null&& charMyIndexX==myIndexX&&charMyIndexY==myIndexY+1&&freeDir.Contains(NewCharacter.Direction.up))
@@ -506,6 +509,7 @@ public class CharacterMgr : MonoBehaviour
 				int charMyIndexX=0;
 				int charMyIndexY=0;
 				
+				if(allCharacter[i]!=null)
 				characterSript.map.GetTileAtPosition(allCharacter[i].transform.position,out charMyIndexX,out charMyIndexY);
 				
 				if(allCharacter[i]!=null&& charMyIndexX==myIndexX&&charMyIndexY==myIndexY-1&&freeDir.Contains(NewCharacter.Direction.down))
@@ -832,12 +836,13 @@ public class CharacterMgr : MonoBehaviour
 								}
 							}
 							// Path building stops at the first wall tile. The tiles before it keep
-							// their dots, but freeX is not advanced past them in this case.
+							// their dots, and the end tile moves to the last of them.
 							if(characterSript.map.GetTileIdAtPosition(new Vector3(characterSript.map.GetTilePosition(freeX+i+1,freeY).x+1.6f
 							                                                      ,characterSript.map.GetTilePosition(freeX+i+1,freeY).y+1.6f
 							                                                      ,selectedSprite.transform.position.z)
 							   ,0)!=-1)
 							{
+								freeX+=i;
 								return;
 							}
 							
@@ -869,6 +874,7 @@ public class CharacterMgr : MonoBehaviour
 							                                                      ,selectedSprite.transform.position.z)
 							   ,0)!=-1)
 							{
+								freeX-=i;
 								return;
 							}
 							
@@ -908,6 +914,7 @@ public class CharacterMgr : MonoBehaviour
 							                                                      ,selectedSprite.transform.position.z)
 							   ,0)!=-1)
 							{
+								freeY+=i;
 								return;
 							}
 							characterSript.directionList.Add(NewCharacter.Direction.up);
@@ -937,6 +944,7 @@ public class CharacterMgr : MonoBehaviour
 							                                                      ,selectedSprite.transform.position.z)
 							   ,0)!=-1)
 							{
+								freeY-=i;
 								return;
 							}
 							characterSript.directionList.Add(NewCharacter.Direction.down);

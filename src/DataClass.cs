@@ -29,7 +29,7 @@ public class DataClass
 					string lifeSaverIDNew = (string)result[a][island+".LifeSaverID"];
 
 					// Already helped: skip this player only.
-					if(lifeSaverIDNew.Contains(FB.UserId))
+					if(Array.IndexOf(lifeSaverIDNew.Split(','), FB.UserId) >= 0)
 					{
 						continue;
 					}

@@ -343,7 +343,7 @@ public class Guard1Script : MonoBehaviour {
 			}
 			break;
 		case 2:
-			if(currentDirection > targetDirection && currentDirection >= 6){
+			if(currentDirection > targetDirection && currentDirection <= 6){
 				head.PlayFromFrame("antiClockwise",(8-currentDirection)+1);
 			}else if(targetDirection > currentDirection || currentDirection > 6){
 				head.PlayFromFrame("clockwise",currentDirection-1);

@@ -108,7 +108,9 @@ public class TreasureKey : MonoBehaviour {
 			if(counter >0) {
 				counter = 4;
 				keySprite.SetSprite(keySprite.GetSpriteIdByName("key_btn"));
-				myTreasure.closeTreasureNow();
+				if(myTreasure != null) {
+					myTreasure.closeTreasureNow();
+				}
 			}
 			gameObject.SetActive(true);
 		}

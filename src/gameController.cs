@@ -156,9 +156,9 @@ public class gameController : MonoBehaviour
 		levelstage = levelstage.Remove(0,2);
 		
 		// The first character of the scene name selects the music track, so "2-7" plays
-		// bgMusicGroup[1]. This assumes a single-digit island number of 1 or more; "0-3" would
-		// index -1 and throw.
-		myBG.clip = bgMusicGroup[int.Parse(Application.loadedLevelName.Substring(0,1)) - 1];
+		// bgMusicGroup[1]. This assumes a single-digit island number; island 0 plays the first
+		// track.
+		myBG.clip = bgMusicGroup[Mathf.Max(int.Parse(Application.loadedLevelName.Substring(0,1)) - 1, 0)];
 		myBG.Play();
 		result.gameObject.SetActive(false);
 		
@@ -1142,7 +1142,8 @@ public class gameController : MonoBehaviour
 	
 	public void goalThreePopupPress()
 	{
-		// Appends each time it is pressed, so repeated presses repeat the time text.
+		// Appends the time once; repeated presses leave the label as it is.
+		if(!goalLabel.text.EndsWith(" " + goalThreeTime))
 		goalLabel.text = goalLabel.text + " " + goalThreeTime;
 	}
 	

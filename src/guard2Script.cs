@@ -627,7 +627,7 @@ public class Guard2Script : MonoBehaviour
 			// to wards 2
 			case 2:
 				{
-					if(currentDirection > targetDirection && currentDirection >= 6)
+					if(currentDirection > targetDirection && currentDirection <= 6)
 					{
 						head.PlayFromFrame("antiClockwise",8 - currentDirection + 1);
 					}

@@ -166,8 +166,8 @@ public class leaderboardController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Repeats the last request with the same list type; unlike the tab buttons it does not destroy
-    /// old profile pictures before clearing the list.
+    /// Repeats the last request with the same list type; like the tab buttons it destroys old
+    /// profile pictures before clearing the list.
     /// </summary>
     public void retryBtnPress()
     {
@@ -178,7 +178,7 @@ public class leaderboardController : MonoBehaviour {
         retryBtn.SetActive(false);
         warningPanel.SetActive(true);
 
-        FacebookScript.instance.leaderboard.Clear();
+        cleanLeaderboard();
         FacebookScript.instance.leaderBoardObj = this;
         FacebookScript.instance.getLeaderboard(levelName, myListType);
     }

@@ -7,8 +7,11 @@ using Holoville.HOTween;
 /// </summary>
 public class levelSelectionWave : MonoBehaviour {
 
+	float startY;
+
 	// Use this for initialization
 	void Start () {
+		startY = this.transform.position.y;
 		HOTween.To (this.transform, Random.Range(3f, 5f), new TweenParms().Prop ("localScale", new Vector3 (1f*Random.Range(1.1f, 1.4f), 1f*Random.Range(1.1f, 1.3f), 1f)).Loops (Random.Range(2,6),LoopType.Yoyo).Ease(EaseType.EaseInOutSine).OnComplete(() => completeOnePhase()));
 	}
 	
@@ -19,8 +22,8 @@ public class levelSelectionWave : MonoBehaviour {
 	
 	void completeOnePhase()
 	{
-		// The rise target is measured from the current position, so each phase starts wherever the
-		// last one ended.
-		HOTween.To (this.transform, Random.Range(3f, 5f), new TweenParms().Prop ("position", new Vector3 (this.transform.position.x, this.transform.position.y+Random.Range(10f, 20f), this.transform.position.z)).Prop ("localScale", new Vector3 (1f*Random.Range(1.1f, 1.2f), 1f, 1f)).Loops (Random.Range(2,6),LoopType.Yoyo).Ease(EaseType.EaseInOutSine).OnComplete(() => completeOnePhase()));
+		// The rise target is measured from the starting height, so a phase that ends raised does
+		// not lift the next one further.
+		HOTween.To (this.transform, Random.Range(3f, 5f), new TweenParms().Prop ("position", new Vector3 (this.transform.position.x, startY+Random.Range(10f, 20f), this.transform.position.z)).Prop ("localScale", new Vector3 (1f*Random.Range(1.1f, 1.2f), 1f, 1f)).Loops (Random.Range(2,6),LoopType.Yoyo).Ease(EaseType.EaseInOutSine).OnComplete(() => completeOnePhase()));
 	}
 }

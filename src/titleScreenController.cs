@@ -91,6 +91,7 @@ public class titleScreenController : MonoBehaviour {
 			facebookConnectBtn.interactable= false;
 			inviteFdBtn.interactable = true;
 		}else{
+			facebookConnectBtn.interactable = true;
 			inviteFdBtn.interactable = false;
 		}
 

@@ -80,7 +80,7 @@ public class AnimationTests : GameTest
 			wave.gameObject.AddComponent<levelSelectionWave>();
 		});
 		Open("Decor");
-		// Per 30 s window: how far the cloud drifted down, the wave's largest x scale and its rise span.
+		// Per 30 s window: how far the cloud drifted down, the wave's largest x scale, its rise span and top.
 		var spans = Enumerable.Range(0, 3).Select(w => {
 			float low = 0, scale = 1, waveLow = float.MaxValue, waveHigh = float.MinValue;
 			for(int i = 0; i < 1500; i++)
@@ -91,12 +91,14 @@ public class AnimationTests : GameTest
 				waveLow = Math.Min(waveLow, wave.position.y);
 				waveHigh = Math.Max(waveHigh, wave.position.y);
 			}
-			return (low, scale, rise: waveHigh - waveLow);
+			return (low, scale, rise: waveHigh - waveLow, high: waveHigh);
 		}).ToArray();
 		Assert.InRange(spans[0].low, -20f, -10f);
 		Assert.InRange(spans[0].scale, 1.1f, 1.4f);
 		Assert.InRange(spans[2].low, -20f, -10f);
-		Assert.True(spans[2].rise >= 10f);
+		Assert.True(spans[0].rise >= 10f);
+		// An odd loop count ends a phase raised; the next still rises from the start height.
+		Assert.True(spans[2].rise > 1f && spans[2].high <= 20f);
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -27,6 +27,18 @@ public class CreatureTests : LevelTest
 		Assert.Equal(0, monkey.dotParent.transform.childCount);
 
 		Engine.Run(0.6f);
+		// A finger that jumps past the wall and is held there draws up to the wall once.
+		Engine.SetPointer(Scenes.Screen(Scenes.Tile(4, 4)), true);
+		Engine.Step(2);
+		Engine.SetPointer(Scenes.Screen(Scenes.Tile(8, 4)), true);
+		Engine.Step(5);
+		Assert.Equal(new[] { NewCharacter.Direction.right }, monkey.directionList);
+		Engine.SetPointer(Scenes.Screen(Scenes.Tile(4, 4)), true);
+		Engine.Step();
+		Assert.Empty(monkey.directionList);
+		Engine.SetPointer(Scenes.Screen(Scenes.Tile(4, 4)), false);
+		Engine.Run(0.6f);
+
 		Host.Drag(Host.Row(4, 4, 8));
 		Assert.Equal(new[] { NewCharacter.Direction.right }, monkey.directionList);
 		Assert.True(Host.RunUntil(() => monkey.action == NewCharacter.Action.idle, 3));

@@ -19,6 +19,11 @@ public class LevelTests : LevelTest
 		Assert.Equal(gameController.Mode.begin, Game.mode);
 		Assert.True(Everyplay.IsRecording());
 		Assert.Contains("event Level/Start/2-5/0|screen 2-5", Hits());
+
+		Level("0-3", map => Scenes.Put(loadResource.monkey, 2, 3));
+		Play("0-3");
+		Assert.Equal("island1", Game.myBG.clip.name);
+		Assert.Equal("0 - 3", Game.levelName.text);
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -56,7 +56,11 @@ public class TitleScreenTests : GameTest
 		ObscuredPrefs.SetInt("1-1.StarNum", 3);
 		Engine.Click(Scenes.title.musicToggleBtn);
 
+		Engine.Step();
+		Assert.False(Scenes.title.facebookConnectBtn.interactable);
 		Host.Click("SettingGroup/Reset");
+		Engine.Step();
+		Assert.True(Scenes.title.facebookConnectBtn.interactable);
 
 		Assert.True(ObscuredPrefs.GetBool("com.lorravo.jbisland.secondset"));
 		Assert.False(ObscuredPrefs.HasKey("com.lorravo.jbisland.firstset"));
