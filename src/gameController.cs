@@ -440,7 +440,7 @@ public class gameController : MonoBehaviour
 		{
 			// Expects parms[0] to be a boxed int scene index, as passed by OnComplete(loadLevel,
 			// Application.loadedLevel).
-			Application.LoadLevel((int)(e.parms as object[])[0]);
+			Application.LoadLevel((int)e.parms[0]);
 		}
 	}
 	
@@ -1098,19 +1098,19 @@ public class gameController : MonoBehaviour
 		if(e.parms != null)
 		{
     		// parms are [character Transform, FailType], in the order given to OnComplete in die.
-    		switch((GameAnalytic.FailType)((e.parms as object[])[1] as object))	               
+    		switch((GameAnalytic.FailType)e.parms[1])	               
 			{
 				case GameAnalytic.FailType.GhostGuard:
-					((e.parms as object[])[0] as Transform).gameObject.SendMessage("die", SendMessageOptions.DontRequireReceiver);
-					Instantiate(Resources.Load("CFX2_ghost"),((e.parms as object[])[0] as Transform).position, Quaternion.identity);
+					(e.parms[0] as Transform).gameObject.SendMessage("die", SendMessageOptions.DontRequireReceiver);
+					Instantiate(Resources.Load("CFX2_ghost"),(e.parms[0] as Transform).position, Quaternion.identity);
 					break;
 				case GameAnalytic.FailType.CCTV:
-					((e.parms as object[])[0] as Transform).gameObject.SendMessage("die", SendMessageOptions.DontRequireReceiver);
-					Instantiate(Resources.Load("CFX2_dead"),((e.parms as object[])[0] as Transform).position, Quaternion.identity);
+					(e.parms[0] as Transform).gameObject.SendMessage("die", SendMessageOptions.DontRequireReceiver);
+					Instantiate(Resources.Load("CFX2_dead"),(e.parms[0] as Transform).position, Quaternion.identity);
 		        	break;
 				case GameAnalytic.FailType.Guard:
-					((e.parms as object[])[0] as Transform).gameObject.SendMessage("die", SendMessageOptions.DontRequireReceiver);
-					Instantiate(Resources.Load("CFX2_dead"),((e.parms as object[])[0] as Transform).position, Quaternion.identity);
+					(e.parms[0] as Transform).gameObject.SendMessage("die", SendMessageOptions.DontRequireReceiver);
+					Instantiate(Resources.Load("CFX2_dead"),(e.parms[0] as Transform).position, Quaternion.identity);
 		        	break;
 				case GameAnalytic.FailType.Sleep:
 					// A Sleep failure gets no death effect and only triggers the delayed reload.

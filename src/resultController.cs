@@ -24,7 +24,7 @@ public class resultController : MonoBehaviour {
     {
         // Reads the best time saved under the current scene name plus ".Time".
         ObscuredFloat bestTimeValue = ObscuredPrefs.GetFloat(Application.loadedLevelName + playerPrefsString.timeRecord);
-        bestTime.text = Mathf.Floor((float)bestTimeValue / 60f).ToString("00") + ":" + Mathf.Floor((float)bestTimeValue % 60).ToString("00") + ":" + Mathf.Floor(((float)bestTimeValue % 1f) * 100f).ToString("00");
+        bestTime.text = Mathf.Floor(bestTimeValue / 60f).ToString("00") + ":" + Mathf.Floor(bestTimeValue % 60).ToString("00") + ":" + Mathf.Floor((bestTimeValue % 1f) * 100f).ToString("00");
 
         // Delayed so the recording stops and the replay button starts pulsing a moment after the
         // screen appears.

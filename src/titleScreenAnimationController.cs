@@ -92,7 +92,7 @@ public class titleScreenAnimationController : MonoBehaviour {
         if (e.parms != null)
         {
             // The transform arrives as the first element of the OnComplete parameter array.
-            tweenMiddleCloud((e.parms as object[])[0] as Transform);
+            tweenMiddleCloud(e.parms[0] as Transform);
         }
     }
 
@@ -169,9 +169,9 @@ public class titleScreenAnimationController : MonoBehaviour {
         {
             // Same tween as tweenWave, rebuilt from the transform passed with the event so the
             // loop continues forever.
-            HOTween.To((e.parms as object[])[0] as Transform, Random.Range(3f, 5f), new TweenParms().Prop("localPosition", new Vector3(((e.parms as object[])[0] as Transform).localPosition.x + Random.Range(-10f, 10f), ((e.parms as object[])[0] as Transform).localPosition.y - Random.Range(10f, 20f), ((e.parms as object[])[0] as Transform).localPosition.z)).Prop("localScale", Vector3.Scale(((e.parms as object[])[0] as Transform).localScale, new Vector3(Random.Range(1f, 1.5f), Random.Range(1f, 1.5f), Random.Range(1f, 1.5f))))
+            HOTween.To(e.parms[0] as Transform, Random.Range(3f, 5f), new TweenParms().Prop("localPosition", new Vector3((e.parms[0] as Transform).localPosition.x + Random.Range(-10f, 10f), (e.parms[0] as Transform).localPosition.y - Random.Range(10f, 20f), (e.parms[0] as Transform).localPosition.z)).Prop("localScale", Vector3.Scale((e.parms[0] as Transform).localScale, new Vector3(Random.Range(1f, 1.5f), Random.Range(1f, 1.5f), Random.Range(1f, 1.5f))))
                 .Ease(EaseType.EaseInOutSine).Loops(6, LoopType.Yoyo)
-                .OnComplete(waveCompleteSix, (e.parms as object[])[0] as Transform));
+                .OnComplete(waveCompleteSix, e.parms[0] as Transform));
         }
     }
 
@@ -181,9 +181,9 @@ public class titleScreenAnimationController : MonoBehaviour {
         {
             // Restarts tweenCharacter's bob with new random values, chaining itself so the motion
             // never stops.
-            HOTween.To((e.parms as object[])[0] as Transform, Random.Range(3f, 5f), new TweenParms().Prop("localPosition", new Vector3(((e.parms as object[])[0] as Transform).localPosition.x, ((e.parms as object[])[0] as Transform).localPosition.y - Random.Range(10f, 20f), ((e.parms as object[])[0] as Transform).localPosition.z))
+            HOTween.To(e.parms[0] as Transform, Random.Range(3f, 5f), new TweenParms().Prop("localPosition", new Vector3((e.parms[0] as Transform).localPosition.x, (e.parms[0] as Transform).localPosition.y - Random.Range(10f, 20f), (e.parms[0] as Transform).localPosition.z))
                 .Ease(EaseType.EaseInOutSine).Loops(6, LoopType.Yoyo)
-                .OnComplete(completeSix, (e.parms as object[])[0] as Transform));
+                .OnComplete(completeSix, e.parms[0] as Transform));
         }
     }
 }
