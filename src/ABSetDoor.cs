@@ -123,12 +123,12 @@ public class ABSetDoor : UnityEngine.MonoBehaviour {
 
 	private void unlockNext (int justLockedID)
 	{
-		int num = justLockedID + 1;
-		if (num >= this.maxID)
+		int nextID = justLockedID + 1;
+		if (nextID >= this.maxID)
 		{
-			num = 1;
+			nextID = 1;
 		}
-		if (this.id == num)
+		if (this.id == nextID)
 		{
 			this.passChar = false;
 			this.locked = false;
@@ -136,7 +136,7 @@ public class ABSetDoor : UnityEngine.MonoBehaviour {
 			gameController.myGameController.playFXSound(this.fx);
 		}
 		// Any other door still open is closed, so only one door in the group stays open.
-		if (this.id != num && !this.locked)
+		if (this.id != nextID && !this.locked)
 		{
 			this.locked = true;
 			this.transform.GetComponent<tk2dSpriteAnimator>().Play("close");

@@ -33,7 +33,7 @@ public class TutorialTwoScript : MonoBehaviour
 	private TweenParms tweenTen;
 	private TweenParms tweenEleven;
 	private TweenParms tweenTwelve;
-	private TweenParms thirteen;
+	private TweenParms tweenThirteen;
 	private float height = 0f;
 	private float outMonkeyHeight = 0f;
 	private Vector3 wallOriginalPos;
@@ -123,7 +123,7 @@ public class TutorialTwoScript : MonoBehaviour
 				.Ease(EaseType.Linear)
 				.OnComplete(tickOneComplete);
 		// tick disappear
-		thirteen = new TweenParms()
+		tweenThirteen = new TweenParms()
 			.Prop("localScale", Vector3.one)
 				.Ease(EaseType.Linear);
 	}
@@ -268,7 +268,7 @@ public class TutorialTwoScript : MonoBehaviour
 		door.Play("Door1Idle");
 		// tick
 		tick.gameObject.SetActive(true);
-		// Tick grows to 1.3 over 0.4s, then thirteen shrinks it back to 1 over 0.2s.
+		// Tick grows to 1.3 over 0.4s, then tweenThirteen shrinks it back to 1 over 0.2s.
 		HOTween.To(tick.transform, 0.4f, tweenTwelve);
 	}
 	#endregion
@@ -276,7 +276,7 @@ public class TutorialTwoScript : MonoBehaviour
 	#region Complete
 	private void tickOneComplete()
 	{
-		HOTween.To(tick.transform, 0.2f, thirteen);
+		HOTween.To(tick.transform, 0.2f, tweenThirteen);
 		// reset wall
 		wall.transform.localPosition = wallOriginalPos;
 		foreach (tk2dClippedSprite wallSprite in allWall) {

@@ -952,9 +952,9 @@ public class gameController : MonoBehaviour
 			}
 			else
 			{
-				ObscuredInt num = ObscuredPrefs.GetInt("DisplayAd");
-				num++;
-				ObscuredPrefs.SetInt("DisplayAd", num);
+				ObscuredInt displayAdCount = ObscuredPrefs.GetInt("DisplayAd");
+				displayAdCount++;
+				ObscuredPrefs.SetInt("DisplayAd", displayAdCount);
 			}
 		}
 		else

@@ -13,7 +13,7 @@ public class oppsiteDirectionalDoorTrigger : MonoBehaviour {
 	
 	private tk2dTileMap map;
 	private tk2dSpriteAnimator selfAnimator;
-	private int num = 0;
+	private int clipIndex = 0;
 	public AudioClip swtichFX;
 	
 	// Use this for initialization
@@ -67,16 +67,16 @@ public class oppsiteDirectionalDoorTrigger : MonoBehaviour {
 			{
 				trigger = false;
 				character = null;
-				// num alternates the Trigger and Reset clips: 0 plays Trigger, 1 plays Reset.
-				if(num == 0)
+				// clipIndex alternates the Trigger and Reset clips: 0 plays Trigger, 1 plays Reset.
+				if(clipIndex == 0)
 				{
 					selfAnimator.Play("Trigger");
-					num = 1;
+					clipIndex = 1;
 				}
 				else
 				{
 					selfAnimator.Play("Reset");
-					num = 0;
+					clipIndex = 0;
 				}
 				gameController.myGameController.playFXSound(swtichFX);
 				for(int i = 0;i < directionalDoors.Length;i++)
