@@ -151,10 +151,6 @@ public class gameController : MonoBehaviour
 		levelstage = levelstage.Replace("-", " - ");
 		levelName.text = levelstage;
 		
-		levelstage = Application.loadedLevelName;
-		// This trimmed name is never read; levelstage only feeds levelName above.
-		levelstage = levelstage.Remove(0,2);
-		
 		// The first character of the scene name selects the music track, so "2-7" plays
 		// bgMusicGroup[1]. This assumes a single-digit island number; island 0 plays the first
 		// track.
@@ -762,16 +758,14 @@ public class gameController : MonoBehaviour
 			{
 				// The treasure flag and record flag each add one star, so finalStar reaches at
 				// most 3.
-				ObscuredBool trueValue = true;
-				ObscuredPrefs.SetBool(Application.loadedLevelName + ".GotTreasure", trueValue);
+				ObscuredPrefs.SetBool(Application.loadedLevelName + ".GotTreasure", true);
 				finalStar++;
 			}
 			//get record time
 			if(getCollectable && beatBestRecord)
 			{
 				beatTimeRecord = true;
-				ObscuredBool trueValue = true;
-				ObscuredPrefs.SetBool(Application.loadedLevelName + ".BeatRecord", trueValue);
+				ObscuredPrefs.SetBool(Application.loadedLevelName + ".BeatRecord", true);
 				finalStar++;
 			}
 			

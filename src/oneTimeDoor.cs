@@ -26,7 +26,6 @@ public class oneTimeDoor : MonoBehaviour {
 		animationScript = gameObject.GetComponent<tk2dSpriteAnimator>();
 		int mapX = 0;
 		int mapY = 0;
-		animationScript = gameObject.GetComponent<tk2dSpriteAnimator>();
 		map.GetTileAtPosition(transform.position, out mapX, out mapY);
 		
 		transform.position = new Vector3(map.GetTilePosition(mapX,mapY).x + 1.6f,map.GetTilePosition(mapX,mapY).y + 1.6f,transform.position.z);
